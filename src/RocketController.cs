@@ -359,11 +359,11 @@ public class RocketController : MonoBehaviour
                     int playerIndexTemp = lastHit.GetComponent<PlayerMovement>().playerIndex;
 
                     // Only gamepad players, index above 0, get vibration. Their manager is found
-                    // by object name, e.g. "P2", and its dualVibration is lowered by punt.
+                    // by object name, e.g. "P2", and its dualVibration is raised by punt.
                     if (playerIndexTemp > 0)
                     {
                         ControllerVibrationManager vibScriptTemp = GameObject.Find("P" + playerIndexTemp).GetComponent<ControllerVibrationManager>();
-                        vibScriptTemp.dualVibration = vibScriptTemp.dualVibration - vibScriptTemp.punt;
+                        vibScriptTemp.dualVibration = vibScriptTemp.dualVibration + vibScriptTemp.punt;
                     }
                 }
 
