@@ -10,7 +10,6 @@ public class ShakeableTransform : MonoBehaviour
 	public Vector3 maximumTranslationShake = Vector3.one * 2f;
 	public float frequency = 25f;
 	public float recoverySpeed = 1.5f;
-	public float stressExponent = 2f;
 
 	private float stress;
 	private float seed;
@@ -29,12 +28,11 @@ public class ShakeableTransform : MonoBehaviour
 	{
 		if (stress > 0f)
 		{
-			float shake = Mathf.Pow(stress, stressExponent);
 			float t = Time.time * frequency;
 			transform.position += new Vector3(
 				maximumTranslationShake.x * (Mathf.PerlinNoise(seed, t) * 2 - 1),
 				maximumTranslationShake.y * (Mathf.PerlinNoise(seed + 1, t) * 2 - 1),
-				maximumTranslationShake.z * (Mathf.PerlinNoise(seed + 2, t) * 2 - 1)) * shake;
+				maximumTranslationShake.z * (Mathf.PerlinNoise(seed + 2, t) * 2 - 1)) * stress;
 			stress = Mathf.Clamp01(stress - recoverySpeed * Time.deltaTime);
 		}
 	}
