@@ -113,7 +113,9 @@ public class JobTests
 		Assert.False(deflector.enabled);
 		Play.Lines("1");
 		Assert.Same(Resources.Load("Materials/Unloaded"), indicator.material);
-		Play.Lines("55");
+		Play.Lines("45 fire");
+		Assert.False(deflector.enabled);
+		Play.Lines("10");
 		Assert.Same(Resources.Load("Materials/Loaded"), indicator.material);
 	}
 
