@@ -297,7 +297,7 @@ namespace UnityEngine
 
 	// Plain-text layouts: "Name key=value ..." object lines, "+ Type field=value ..." component lines
 	// below them, children indented two more spaces, "#" comment lines.
-	public static class Layout
+	internal static class Layout
 	{
 		public static List<GameObject> Load(string text, bool asset = false)
 		{
