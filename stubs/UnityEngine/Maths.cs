@@ -67,7 +67,7 @@ namespace UnityEngine
 		public static bool operator !=(Quaternion a, Quaternion b) => !(a == b);
 
 		public static Quaternion Inverse(Quaternion q) => From(N.Quaternion.Inverse(q.Sys));
-		public static Quaternion AngleAxis(float degrees, Vector3 axis) => From(N.Quaternion.CreateFromAxisAngle(new N.Vector3(axis.x, axis.y, axis.z), degrees * Mathf.Deg2Rad));
+		public static Quaternion AngleAxis(float degrees, Vector3 axis) => From(N.Quaternion.CreateFromAxisAngle(N.Vector3.Normalize(new N.Vector3(axis.x, axis.y, axis.z)), degrees * Mathf.Deg2Rad));
 
 		// Unity's order: z, then x, then y.
 		public static Quaternion Euler(Vector3 e) => AngleAxis(e.y, Vector3.up) * AngleAxis(e.x, new Vector3(1, 0, 0)) * AngleAxis(e.z, Vector3.forward);
