@@ -61,7 +61,7 @@ public class CameraMovement : MonoBehaviour
 		}
 		else if (localMultiplayerCamera & gameController.trueLobbyPlayerCount > 0)
 		{
-			player = gameController.truePlayerList[Random.Range(0, gameController.trueLobbyPlayerCount - 1)];
+			player = gameController.truePlayerList[Random.Range(0, gameController.trueLobbyPlayerCount)];
 			panTargetPos = Vector3.ClampMagnitude((player.transform.position - cameraOrigin + posOffset) / stiffness, maxCamDist);
 		}
 		else

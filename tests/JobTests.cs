@@ -10,10 +10,10 @@ public class JobTests
 	static bool At(GameObject o, string nodeTag) => GameObject.FindGameObjectsWithTag(nodeTag).Any(n => Vector3.Distance(n.transform.position, o.transform.position) < 0.01f);
 	static Material Band(GameObject o) => o.transform.Find("TeamBand").GetComponent<MeshRenderer>().material;
 
-	// Seed 10 aims the first rocket at the keyboard player, who faces it and fires.
+	// Seed 8 aims the first rocket at the keyboard player, who faces it and fires.
 	internal static RocketController Deflect()
 	{
-		Play.Match(10);
+		Play.Match(8);
 		Play.Lines("1 mouse=960,1080", "15 pad1:ls=0,1");
 		Play.Until(() => Play.Rocket, 300);
 		var rocket = Play.Rocket.GetComponent<RocketController>();
@@ -26,7 +26,7 @@ public class JobTests
 	public void JoinSwitchAndLeaveATeam()
 	{
 		Play.Start(1);
-		Play.Lines("5 ,", "5 pad2:left", "10");
+		Play.Lines("5 ,", "5 pad2:left", "5 pad1:left", "10");
 		GameObject player = Play.Player(0);
 		var team = player.GetComponent<IndividualTeamManager>();
 		Assert.Equal(1, team.team);
@@ -35,6 +35,7 @@ public class JobTests
 		Assert.Matches("^.+ .+$", team.nameTag);
 		Assert.Equal(team.nameTag, player.transform.Find("NameCanvas/Name").GetComponent<Text>().text);
 		Assert.Equal(1, Play.Player(2).GetComponent<IndividualTeamManager>().team);
+		Assert.True(At(Play.Player(1), "OrangeSpawn"));
 
 		Play.Lines("20 .");
 		player = Play.Player(0);
@@ -85,8 +86,17 @@ public class JobTests
 	public void MoveAndAimAPlayer()
 	{
 		Play.Start(1);
-		Play.Lines("5 ,", "5 pad1:right");
+		Play.Lines("5 ,", "5 pad1:right", "40");
 		Transform keyboard = Play.Player(0).transform, pad = Play.Player(1).transform;
+		// Once the camera leans toward its player, every part of the screen still lies over the floor.
+		foreach ((int x, int y) in new[] { (0, 540), (0, 0), (1919, 0), (0, 1079), (1919, 1079) })
+		{
+			Play.Lines($"2 mouse={x},{y}");
+			Ray ray = Camera.main.ScreenPointToRay(new Vector3(x, y, 0));
+			Vector3 toPoint = ray.origin - ray.direction * (ray.origin.y / ray.direction.y) - keyboard.position;
+			toPoint.y = 0f;
+			Assert.True(Vector3.Dot(keyboard.forward, toPoint.normalized) > 0.99f, $"mouse={x},{y}");
+		}
 		Vector3 keyboardStart = keyboard.position, padStart = pad.position;
 		Play.Lines("25 d mouse=960,1080", "25 pad1:ls=-1,0 pad1:rs=0,-1");
 		Assert.True(keyboard.position.z > keyboardStart.z + 3f);
@@ -122,7 +132,7 @@ public class JobTests
 	[Fact]
 	public void LaunchAndSteerTheRocket()
 	{
-		Play.Match(1);
+		Play.Match(3);
 		Play.Until(() => Play.Rocket, 200);
 		Transform rocket = Play.Rocket.transform;
 		Assert.True(Vector3.Distance(GameObject.Find("LaunchPoint").transform.position, rocket.position) < 0.01f);
@@ -184,7 +194,7 @@ public class JobTests
 	[Fact]
 	public void DecideTheMatch()
 	{
-		Play.Match(1);
+		Play.Match(3);
 		Play.Until(() => !Play.Player(1), 1000);
 		Play.Lines("1");
 		Assert.Equal("A C E", Play.Text("Score"));
@@ -196,7 +206,7 @@ public class JobTests
 	[Fact]
 	public void RespawnBetweenRounds()
 	{
-		Play.Start(1);
+		Play.Start(3);
 		Play.Lines("5 ,", "5 pad1:right", "20 `", "2 fire", "2 pad1:lb");
 		Play.Until(() => !Play.Player(1), 1000);
 		Play.Until(() => Play.Player(1), 600);
@@ -232,10 +242,12 @@ public class JobTests
 	[Fact]
 	public void FollowAndShakeTheCamera()
 	{
-		Play.Match(1);
+		Play.Start(1);
+		Play.Lines("5 , pad1:right", "20", "2 fire", "2 pad1:lb");
 		Transform camera = Camera.main.transform;
+		Assert.Same(Play.Player(1), camera.GetComponent<CameraMovement>().player);
 		Play.Until(() => Play.Rocket, 200);
-		Assert.True(camera.position.z * camera.GetComponent<CameraMovement>().player.transform.position.z > 0.1f);
+		Assert.True(camera.position.z * Play.Player(1).transform.position.z > 0.1f);
 		Play.Until(() => Play.Game.rocketDestroyed, 1000);
 		Assert.True(Step(camera) > 0.01f);
 		Play.Lines("100");
@@ -252,7 +264,7 @@ public class JobTests
 	[Fact]
 	public void LayerTheMusic()
 	{
-		Play.Match(1);
+		Play.Match(3);
 		var music = Play.Get<MusicController>("CurrentScore");
 		Play.Until(() => Play.Rocket, 200);
 		Play.Lines("1");

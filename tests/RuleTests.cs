@@ -117,7 +117,7 @@ public class RuleTests
 	[Fact]
 	public void APadsDeflectorHitAddsRumble()
 	{
-		Play.Match(1);
+		Play.Match(3);
 		Play.Lines("1 pad1:rs=0,1");
 		Play.Until(() => Play.Rocket, 200);
 		var rocket = Play.Rocket.GetComponent<RocketController>();
