@@ -67,7 +67,7 @@ public class CurrentSpeed : MonoBehaviour
                 float t = Mathf.Clamp01((currentSpeedValue - initialSpeedValue) / highSpeedLimit);
                 speedText.color = defaultColor + t * (highSpeedColor - defaultColor) ;
 
-                speedText.text = currentSpeedValue.ToString() + " m/s";
+                speedText.text = currentSpeedValue.ToString() + " " + unit;
             }
                 
         }
@@ -88,6 +88,7 @@ public class CurrentSpeed : MonoBehaviour
             {
                 timer = 0;
                 timer2 = 0;
+                initialSpeedValue = 0;
                 rocketController = null;
                 rocketBody = null;
                 speedText.text = readyString;

@@ -114,7 +114,7 @@ public class DeflectorScript : MonoBehaviour
 					}
 
 				}
-				else if (indicator.material != loaded)
+				else if (indicator.sharedMaterial != loaded)
 				{
 					indicator.material = loaded;
 				}
@@ -122,7 +122,7 @@ public class DeflectorScript : MonoBehaviour
 			}
 			else
 			{
-				if (indicator.material != unloaded)
+				if (indicator.sharedMaterial != unloaded)
 				{
 					indicator.material = unloaded;
 				}
@@ -139,7 +139,7 @@ public class DeflectorScript : MonoBehaviour
 		}
 		else 
 		{
-			if (indicator.material != unloaded)
+			if (indicator.sharedMaterial != unloaded)
 			{
 				indicator.material = unloaded;
 			}

@@ -85,7 +85,7 @@ public class FXController : MonoBehaviour
                 fragmentTemp[loadedFragments].GetComponent<Rigidbody>().velocity = dispersionForce;
                 Destroy(fragmentTemp[loadedFragments], 15);
                 loadedFragments++;
-			}while(loadedFragments <= fragmentCount);
+			}while(loadedFragments < fragmentCount);
             Destroy(explosionTemp, 30);
             explodedAlready = true;
         }
@@ -134,7 +134,7 @@ public class FXController : MonoBehaviour
 			reticlePart[i].transform.localScale = Vector3.Slerp(reticlePart[i].transform.localScale, 
 				Vector3.one - Vector3.ClampMagnitude(Vector3.one * Vector3.Magnitude(pointTowardsPos - targetObject.position) * 
 					reticleMagnify * i, 1f), 0.05f);
-			reticleMat[i].SetFloat("_Detection", Mathf.Clamp01(((currentIdlePenaltyMultiplier - 1f) / (maxIdlePenalty - 1f))+(i/3)));
+			reticleMat[i].SetFloat("_Detection", Mathf.Clamp01(((currentIdlePenaltyMultiplier - 1f) / (maxIdlePenalty - 1f))+(i/3f)));
 		}
 	}
     

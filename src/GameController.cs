@@ -63,6 +63,7 @@ public class GameController : MonoBehaviour
 	int randomIndex;
 
 	float timer;
+	bool respawnTimerHasReached;
 
 	public int countdownTimer;
 	public float leftSceneVibration;
@@ -258,12 +259,12 @@ public class GameController : MonoBehaviour
 		blueAced = true;
 		foreach (GameObject i in playerList)
 		{
-			if (i.GetComponent<IndividualTeamManager>().team == 1)
+			if (i.GetComponent<IndividualTeamManager>() && i.GetComponent<IndividualTeamManager>().team == 1)
 			{
 				orangeAced = false;
 			}
 
-			if (i.GetComponent<IndividualTeamManager>().team == 2)
+			if (i.GetComponent<IndividualTeamManager>() && i.GetComponent<IndividualTeamManager>().team == 2)
 			{
 				blueAced = false;
 			}
@@ -347,12 +348,12 @@ public class GameController : MonoBehaviour
 				else if (!suddenDeathMode && ready && !matchOver)
 				{
 					timer += Time.deltaTime;
-					bool respawnTimerHasReached = false;
 					countdownTimer = Mathf.CeilToInt(rocketRespawnTimer - timer);
 
 					if (timer >= rocketRespawnTimer)
 					{
 						timer = 0f;
+						respawnTimerHasReached = false;
 						spawnRocket();
 						rocketAlreadySpawned = true;
 						if (!musicController.initiate)

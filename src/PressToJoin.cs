@@ -173,10 +173,12 @@ public class PressToJoin : MonoBehaviour
                 {
                     // Reached when a gamepad slot has no ready device. That includes an index
                     // above the device count and the frame its device changes, and any spawned
-                    // player is destroyed.
+                    // player is destroyed and the slot leaves its team.
                     if (currentPlayerObject)
                     {
                         Destroy(currentPlayerObject);
+                        teamIndex = 0;
+                        playing = false;
                     }
                 }
             }

@@ -299,8 +299,9 @@ public class RocketController : MonoBehaviour
 
     private void OnTriggerEnter(Collider other)
     {
-        // Triggers in the first half second are ignored. timer is advanced in FixedUpdate.
-        if (timer > 0.5f)
+        // Triggers in the first half second and after the explosion are ignored. timer is
+        // advanced in FixedUpdate.
+        if (timer > 0.5f & !blownUp)
         {
             gameController.updatePlayerList();
 
@@ -312,7 +313,7 @@ public class RocketController : MonoBehaviour
 
             if (other.gameObject == targetGameObject)
             {
-                if (other.gameObject.tag == "PlayerObject")
+                if (other.gameObject.tag == "PlayerObject" && other.gameObject.GetComponent<IndividualTeamManager>())
                 {
                     int teamTemp = other.gameObject.GetComponent<IndividualTeamManager>().team;
 

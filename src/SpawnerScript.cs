@@ -80,8 +80,8 @@ public class SpawnerScript : MonoBehaviour
     }
 
     /// <summary>
-    /// Team 1 uses orange nodes and team 2 blue nodes. Any other team number spawns nothing and
-    /// returns null. Players spawn with identity rotation.
+    /// Team 1 uses orange nodes and team 2 blue nodes. Any other team number, or a team with no
+    /// free node, spawns nothing and returns null. Players spawn with identity rotation.
     /// </summary>
     public GameObject spawnPlayer(int controllerIndex, int teamNumber)
     {
@@ -92,7 +92,7 @@ public class SpawnerScript : MonoBehaviour
 
         //spawn
 
-        if (teamNumber == 1)
+        if (teamNumber == 1 && orangeNodes.Any(node => node.GetComponent<SpawnColliderCheck>().available))
         {
             // Draws random nodes until one reports available through its SpawnColliderCheck, and
             // the same node may be drawn repeatedly. The int Random.Range excludes its maximum, so
@@ -108,7 +108,7 @@ public class SpawnerScript : MonoBehaviour
           
         }
 
-        else if (teamNumber == 2)
+        else if (teamNumber == 2 && blueNodes.Any(node => node.GetComponent<SpawnColliderCheck>().available))
         {
             do
             {

@@ -46,6 +46,11 @@ public class JobTests
 		Play.Lines("20 .");
 		Assert.Null(Play.Player(0));
 		Assert.Equal(0, Play.Get<PressToJoin>("P0").teamIndex);
+
+		// With every orange node taken, a join spawns no one and the game goes on.
+		Play.Lines("100", "5 pad3:left", "5 pad4:left", "20 ,", "20 ,");
+		Assert.True(System.Threading.Tasks.Task.Run(() => Play.Lines("20 ,", "1")).Wait(10000));
+		Assert.Null(Play.Player(0));
 	}
 
 	[Fact]
@@ -169,7 +174,11 @@ public class JobTests
 		var boom = GameObject.Find("Explosion(Clone)").GetComponent<AudioSource>();
 		Assert.Equal(("Boom", true), (boom.clip.name, boom.isPlaying));
 		Assert.NotNull(GameObject.Find("Shockwave(Clone)"));
-		Assert.Equal(11, PlayerLoop.Objects.Count(o => o.name == "FXFragment(Clone)"));
+		Assert.Equal(10, PlayerLoop.Objects.Count(o => o.name == "FXFragment(Clone)"));
+		// A deflector opening on the spent rocket no longer sends it at a new target.
+		killer.transform.position = Play.Rocket.transform.position;
+		Play.Until(() => !Play.Rocket, 60, "fire");
+		Assert.Null(GameObject.Find("Reticle(Clone)"));
 	}
 
 	[Fact]
