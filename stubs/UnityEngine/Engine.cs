@@ -216,7 +216,7 @@ namespace UnityEngine
 	public class Renderer : Component
 	{
 		public Material material = new Material();
-		public Material sharedMaterial { get => material; set => material = value; }
+		public Material sharedMaterial => material;
 	}
 
 	public class MeshRenderer : Renderer { }
