@@ -30,7 +30,7 @@ public class ControllerVibrationManager : MonoBehaviour
 			playerIndex = ptj.controllerIndex;
 			ptj.currentVibrationManager = this;
 		}
-		else if (input != ptj.input || (inputReady = ptj.inputReady))
+		else if (input != ptj.input || inputReady != ptj.inputReady)
 		{
 			input = ptj.input;
 			inputReady = ptj.inputReady;

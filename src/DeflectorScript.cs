@@ -57,7 +57,7 @@ public class DeflectorScript : MonoBehaviour
 			ptj = GameObject.Find("P" + playerIndex).GetComponent<PressToJoin>();
 			ptj.currentDeflectorScript = this;
 		}
-		else if (input != ptj.input || (inputReady = ptj.inputReady))
+		else if (input != ptj.input || inputReady != ptj.inputReady)
 		{
 			input = ptj.input;
 			inputReady = ptj.inputReady;
