@@ -104,32 +104,32 @@ public class GameController : MonoBehaviour
 		orangeTeam.Clear();
 		blueTeam.Clear();
 
-		foreach (GameObject i in playerList)
+		foreach (GameObject player in playerList)
 		{
-			if (i.GetComponent<IndividualTeamManager>())
+			if (player.GetComponent<IndividualTeamManager>())
 			{
-				IndividualTeamManager ind = i.GetComponent<IndividualTeamManager>();
+				IndividualTeamManager ind = player.GetComponent<IndividualTeamManager>();
 				if (ind.team == 1)
 				{
-					orangeTeam.Add(i);
+					orangeTeam.Add(player);
 				}
 				else if (ind.team == 2)
 				{
-					blueTeam.Add(i);
+					blueTeam.Add(player);
 				}
 				else
 				{
-					neutralTeam.Add(i);
+					neutralTeam.Add(player);
 				}
 
 				if (!ind.isDummy)
 				{
-					truePlayerList.Add(i);
+					truePlayerList.Add(player);
 				}
 			}
 			else
 			{
-				neutralTeam.Add(i);
+				neutralTeam.Add(player);
 			}
 		}		
 		trueLobbyPlayerCount = truePlayerList.Count;
@@ -138,8 +138,7 @@ public class GameController : MonoBehaviour
 	//Randomly selects which target from the playerList to spawn the rocket on.
 	public GameObject randomTarget(string targetTag)
 	{
-		List<GameObject> targetList = new List<GameObject>();
-		targetList = GameObject.FindGameObjectsWithTag(targetTag).ToList();
+		List<GameObject> targetList = GameObject.FindGameObjectsWithTag(targetTag).ToList();
 		randomIndex = Random.Range(0, targetList.Count);
 
 		if (targetList.Count != 0)
@@ -155,8 +154,7 @@ public class GameController : MonoBehaviour
 
 	public GameObject randomTargetExcept(string targetTag, GameObject exceptTarget)
 	{
-		List<GameObject> targetList = new List<GameObject>();
-		targetList = GameObject.FindGameObjectsWithTag(targetTag).ToList();
+		List<GameObject> targetList = GameObject.FindGameObjectsWithTag(targetTag).ToList();
 		Random.InitState(Random.Range(-1000, 1000));
 
 		do{
@@ -223,9 +221,8 @@ public class GameController : MonoBehaviour
 			}
 
 			List<float> randomizeWeightFloat = new List<float>();
-			randomizeWeightFloat.Clear();
-			int highestValueNeutralPlayerIndex = 0;
-			float highestValueNeutralPlayerFloat = 0f;
+			int highestWeightPlayerIndex = 0;
+			float highestWeight = 0f;
 
 			for (int i = 0; i < teamList.Count; i++){
 				if (teamList[i].tag == "PlayerObject")
@@ -237,14 +234,14 @@ public class GameController : MonoBehaviour
 					randomizeWeightFloat.Add(Random.Range(0,100) + i*0.1f);
 				}
 
-				if (randomizeWeightFloat[i] >= highestValueNeutralPlayerFloat)
+				if (randomizeWeightFloat[i] >= highestWeight)
 				{
-					highestValueNeutralPlayerFloat = randomizeWeightFloat[i];
-					highestValueNeutralPlayerIndex = i;
+					highestWeight = randomizeWeightFloat[i];
+					highestWeightPlayerIndex = i;
 				}
 			}
 
-			target = teamList[highestValueNeutralPlayerIndex];
+			target = teamList[highestWeightPlayerIndex];
 			return target;
 		}
 		else
@@ -257,14 +254,14 @@ public class GameController : MonoBehaviour
 	{
 		orangeAced = true;
 		blueAced = true;
-		foreach (GameObject i in playerList)
+		foreach (GameObject player in playerList)
 		{
-			if (i.GetComponent<IndividualTeamManager>() && i.GetComponent<IndividualTeamManager>().team == 1)
+			if (player.GetComponent<IndividualTeamManager>() && player.GetComponent<IndividualTeamManager>().team == 1)
 			{
 				orangeAced = false;
 			}
 
-			if (i.GetComponent<IndividualTeamManager>() && i.GetComponent<IndividualTeamManager>().team == 2)
+			if (player.GetComponent<IndividualTeamManager>() && player.GetComponent<IndividualTeamManager>().team == 2)
 			{
 				blueAced = false;
 			}
@@ -289,11 +286,11 @@ public class GameController : MonoBehaviour
 
 	public void checkReadyStatus()
 	{
-		targetReadyNumber = Mathf.Clamp(Mathf.CeilToInt((float)trueLobbyPlayerCount * 2f / 3f), 2, trueLobbyPlayerCount);
+		targetReadyNumber = Mathf.Clamp(Mathf.CeilToInt(trueLobbyPlayerCount * 2f / 3f), 2, trueLobbyPlayerCount);
 		int count = 0;
-		foreach (GameObject i in truePlayerList)
+		foreach (GameObject player in truePlayerList)
 		{
-			if (i.GetComponent<ReadyUp>().playerReady)
+			if (player.GetComponent<ReadyUp>().playerReady)
 			{
 				count += 1;
 			}
