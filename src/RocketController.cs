@@ -397,8 +397,8 @@ public class RocketController : MonoBehaviour
                 
 
                     // Sends the rocket along the deflecting player's facing at its current speed.
-                    transform.rotation = other.gameObject.transform.parent.gameObject.transform.rotation;
-                    rocketBody.velocity = other.gameObject.transform.parent.gameObject.transform.forward * rocketBody.velocity.magnitude;
+                    transform.rotation = other.gameObject.transform.parent.rotation;
+                    rocketBody.velocity = other.gameObject.transform.parent.forward * rocketBody.velocity.magnitude;
  
                     // Reset so the first targetVelocity after the switch is not a jump between old
                     // and new target positions.

@@ -9,7 +9,7 @@ public class SpawnColliderCheck : MonoBehaviour
 {
 
     public bool available = true;
-    int passiveColliderChecker;
+    int releaseCountdown;
 
     [SerializeField, Range(0, 2)]
     public int team;
@@ -19,7 +19,7 @@ public class SpawnColliderCheck : MonoBehaviour
         if (available & other.gameObject.tag == "PlayerObject")
         {
             available = false;
-            passiveColliderChecker = 100;
+            releaseCountdown = 100;
         }
     }
 
@@ -33,14 +33,14 @@ public class SpawnColliderCheck : MonoBehaviour
 
     private void FixedUpdate()
     {
-        if (passiveColliderChecker < 0)
+        if (releaseCountdown < 0)
         {
             available = true;
         }
 
         else
         {
-            passiveColliderChecker -= 1;
+            releaseCountdown -= 1;
         }
     }
 

@@ -41,9 +41,9 @@ public class SpawnerScript : MonoBehaviour
     // Start is called before the first frame update
     void Start()
     {
-        orangeNodes = GameObject.FindGameObjectsWithTag("OrangeSpawn").ToList<GameObject>();
-        blueNodes = GameObject.FindGameObjectsWithTag("BlueSpawn").ToList<GameObject>();
-        joinControllers = GameObject.FindGameObjectsWithTag("JoinControllers").ToList<GameObject>();
+        orangeNodes = GameObject.FindGameObjectsWithTag("OrangeSpawn").ToList();
+        blueNodes = GameObject.FindGameObjectsWithTag("BlueSpawn").ToList();
+        joinControllers = GameObject.FindGameObjectsWithTag("JoinControllers").ToList();
 
 
         playerPrefab = Resources.Load("Prefabs/Player") as GameObject;
