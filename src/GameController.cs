@@ -256,12 +256,13 @@ public class GameController : MonoBehaviour
 		blueAced = true;
 		foreach (GameObject player in playerList)
 		{
-			if (player.GetComponent<IndividualTeamManager>() && player.GetComponent<IndividualTeamManager>().team == 1)
+			IndividualTeamManager ind = player.GetComponent<IndividualTeamManager>();
+			if (ind && ind.team == 1)
 			{
 				orangeAced = false;
 			}
 
-			if (player.GetComponent<IndividualTeamManager>() && player.GetComponent<IndividualTeamManager>().team == 2)
+			if (ind && ind.team == 2)
 			{
 				blueAced = false;
 			}
